@@ -1,0 +1,36 @@
+using Mono.Cecil;
+using MonoMod.InlineRT;
+using System.Linq;
+
+namespace MonoMod {
+    /// <summary>
+    /// A static class containing any rules to apply to the current user assembly during relinking.
+    /// </summary>
+    static class MonoModRules {
+
+        static MonoModRules() {
+            MonoModder modder = MonoModRule.Modder;
+            // Runs after patching, so SaveManager already has the added AllowSaving field.
+            modder.PostProcessors += PostProcess;
+        }
+
+        static void HookSaves(MonoModder mono) {
+            // First throws if the type, method or field is absent, which stops the
+            // post-processing.
+            TypeDefinition savetype = mono.Module.Types.First(tdf => tdf.Name == "SaveManager");
+            MethodDefinition savemeth = savetype.Methods.First(mdf => mdf.Name == "Save");
+            FieldDefinition allowfield = savetype.Fields.First(fdf => fdf.Name == "AllowSaving");
+            MonoMod.Cil.ILContext ctx = new MonoMod.Cil.ILContext(savemeth);
+            MonoMod.Cil.ILCursor cursor = new MonoMod.Cil.ILCursor(ctx);
+            // Prepends a guard to Save: when AllowSaving is false, execution branches to the last
+            // instruction and skips the body.
+            cursor.Emit(Mono.Cecil.Cil.OpCodes.Ldsfld, allowfield);
+            cursor.Emit(Mono.Cecil.Cil.OpCodes.Brfalse,
+                        savemeth.Body.Instructions[savemeth.Body.Instructions.Count - 1]);
+        }
+
+        static void PostProcess(MonoModder mono){
+            HookSaves(mono);
+        }
+    }
+}
