@@ -1,4 +1,4 @@
-// Stands in for MonoMod: a small patcher on Mono.Cecil that merges a mod's patch_ classes and new types into the game's assembly.
+// Stands in for MonoMod: a small patcher on Mono.Cecil.
 using System;
 using System.Collections.Generic;
 using System.IO;
