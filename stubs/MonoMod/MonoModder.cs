@@ -29,6 +29,8 @@ namespace MonoMod
 
         void Patch(string path)
         {
+            types.Clear();
+            bodies.Clear();
             InlineRT.MonoModRule.Modder = this;
             Type rules = Assembly.LoadFrom(path).GetType("MonoMod.MonoModRules");
             if (rules != null)
