@@ -13,7 +13,7 @@ public class patch_PlayerController : PlayerController
         orig_LateUpdate();
 
         // Keys 0 to 9 load the matching slot. The break stops a second load in one frame.
-        for (int I = 0; I < 10; I++){
+        for (int I = 0; I < Checkpoints.List.Length; I++){
             if (Inputs.Instance.Pressed(I.ToString())){
                 Checkpoints.LoadCheckpoint(I);
                 break;
