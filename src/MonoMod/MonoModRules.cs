@@ -14,10 +14,10 @@ namespace MonoMod {
             modder.PostProcessors += PostProcess;
         }
 
-        static void HookSaves(MonoModder mono) {
+        static void HookSaves(MonoModder modder) {
             // First throws if the type, method or field is absent, which stops the
             // post-processing.
-            TypeDefinition savetype = mono.Module.Types.First(tdf => tdf.Name == "SaveManager");
+            TypeDefinition savetype = modder.Module.Types.First(tdf => tdf.Name == "SaveManager");
             MethodDefinition savemeth = savetype.Methods.First(mdf => mdf.Name == "Save");
             FieldDefinition allowfield = savetype.Fields.First(fdf => fdf.Name == "AllowSaving");
             MonoMod.Cil.ILContext ctx = new MonoMod.Cil.ILContext(savemeth);
@@ -29,8 +29,8 @@ namespace MonoMod {
                         savemeth.Body.Instructions[savemeth.Body.Instructions.Count - 1]);
         }
 
-        static void PostProcess(MonoModder mono){
-            HookSaves(mono);
+        static void PostProcess(MonoModder modder){
+            HookSaves(modder);
         }
     }
 }
