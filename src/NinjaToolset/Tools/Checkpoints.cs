@@ -9,7 +9,7 @@ namespace NinjaToolset.Tools
         /// Slot 0 holds the newest entry. The number keys index these slots directly.
         /// </summary>
         public static CheckpointSaveInfo[] List = new CheckpointSaveInfo[10];
-        public static patch_Checkpoint[] AssocList = new patch_Checkpoint[10];
+        public static patch_Checkpoint[] AssocList = new patch_Checkpoint[List.Length];
 
         static LevelManager Game => Manager<LevelManager>.Instance;
         static ProgressionManager Save => Manager<ProgressionManager>.Instance;
