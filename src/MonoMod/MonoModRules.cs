@@ -9,9 +9,8 @@ namespace MonoMod {
     static class MonoModRules {
 
         static MonoModRules() {
-            MonoModder modder = MonoModRule.Modder;
             // Runs after patching, so SaveManager already has the added AllowSaving field.
-            modder.PostProcessors += PostProcess;
+            MonoModRule.Modder.PostProcessors += PostProcess;
         }
 
         static void HookSaves(MonoModder modder) {
