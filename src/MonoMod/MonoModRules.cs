@@ -19,8 +19,7 @@ namespace MonoMod {
             TypeDefinition savetype = modder.Module.Types.First(tdf => tdf.Name == "SaveManager");
             MethodDefinition savemeth = savetype.Methods.First(mdf => mdf.Name == "Save");
             FieldDefinition allowfield = savetype.Fields.First(fdf => fdf.Name == "AllowSaving");
-            MonoMod.Cil.ILContext ctx = new MonoMod.Cil.ILContext(savemeth);
-            MonoMod.Cil.ILCursor cursor = new MonoMod.Cil.ILCursor(ctx);
+            MonoMod.Cil.ILCursor cursor = new MonoMod.Cil.ILCursor(new MonoMod.Cil.ILContext(savemeth));
             // Prepends a guard to Save: when AllowSaving is false, execution branches to the last
             // instruction and skips the body.
             cursor.Emit(Mono.Cecil.Cil.OpCodes.Ldsfld, allowfield);
